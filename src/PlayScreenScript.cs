@@ -62,7 +62,7 @@ public class PlayScreenScript : MonoBehaviour
 		/// of these must keep the same length and order.
 		/// </summary>
 		static int[] CharacterScoreCost = new int[] { 0, 50, 100, 500, 1000, 2000, 3000, 4000 };
-		static string[] CharacterIAP = new string[] { string.Empty, "com.salarycat.game.iap.character.koneko", "com.salarycat.game.iap.character.hipster", "com.salarycat.game.iap.character.dekora", "com.salarycat.game.iap.character.hosuto", "com.salarycat.game.iap.character.gyaru", "com.salarycat.game.iap.character.tuxedo", "com.salarycat.game.iap.character.calico" };
+		public static string[] CharacterIAP = new string[] { string.Empty, "com.salarycat.game.iap.character.koneko", "com.salarycat.game.iap.character.hipster", "com.salarycat.game.iap.character.dekora", "com.salarycat.game.iap.character.hosuto", "com.salarycat.game.iap.character.gyaru", "com.salarycat.game.iap.character.tuxedo", "com.salarycat.game.iap.character.calico" };
 		public GameObject CharacterPreview;
 		public GameObject CharacterName;
 		public GameObject CharacterPreviousButton;

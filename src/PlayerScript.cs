@@ -6,13 +6,8 @@ using System.Collections.Generic;
 using System;
 using System.Security.Cryptography;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using System.Linq;
 using UnityEngine.EventSystems;
-using UnityEngine.Analytics;
-using SS.Utils; 
-using UnityEngine.Advertisements;
-using UnityEngine.Networking;
 
 public class PlayerScript : MonoBehaviour
 {
