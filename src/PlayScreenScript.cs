@@ -81,7 +81,8 @@ public class PlayScreenScript : MonoBehaviour
 
 		void Start ()
 		{
-				
+				PlayGamesPlatform.Activate ();
+				Social.localUser.Authenticate ((bool success) => {});
 		}
 		
 		void Awake ()
@@ -463,7 +464,7 @@ public class PlayScreenScript : MonoBehaviour
 		{
 				SoundSource.PlayOneShot (PressBeep, 0.25f);
 				
-				if (CharacterNavIndex < CharacterNames.Length) {
+				if (CharacterNavIndex < CharacterNames.Length - 1) {
 						CharacterNavIndex++;
 				}
 				

@@ -9,6 +9,12 @@ public static class SaveLoad
 {
     public static Dictionary<string, int> Numbers = new Dictionary<string, int>();
 
+    // The save is loaded once, when a script first reads it as the game starts.
+    static SaveLoad()
+    {
+        Load();
+    }
+
     public static void New() {
         if (!Numbers.ContainsKey("best"))
         {
