@@ -270,13 +270,13 @@ namespace UnityEngine
         public void AddForce(Vector2 f) => force += f;
     }
 
-    // Every collider is a box of size around the object's position plus offset.
+    // Every collider is a box of that size around the object's position.
     public class Collider2D : Behaviour
     {
-        public Vector2 offset, size = new Vector2(1, 1);
+        public Vector2 size = new Vector2(1, 1);
         public bool isTrigger;
 
-        internal Vector2 center => (Vector2)transform.position + offset;
+        internal Vector2 center => transform.position;
         internal float top => center.y + size.y / 2;
         internal float bottom => center.y - size.y / 2;
     }

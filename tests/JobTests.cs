@@ -299,7 +299,7 @@ public class JobTests : Scene
         Assert.Equal(("Hosuto", "or score 1,000 pts"), (Text("CharacterName"), Text("CharacterHint")));
         Assert.True(Shown("CharacterBuyButton") && !Shown("CharacterUnlockButton"));
         Do("tap PreviousCharacter", "tap PreviousCharacter", "tap PreviousCharacter", "tap ChangeCharacter");
-        Assert.Contains("Koneko", Do("show"));
+        Assert.Contains(") Koneko |", Do("show"));
         Assert.False(Shown("CustomizationScreen"));
         Load();
         Assert.Equal((1, 1), (SaveLoad.Numbers["owns1"], SaveLoad.Numbers["character"]));
