@@ -196,7 +196,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public Dictionary<string, float> parameters = new Dictionary<string, float>();
+        Dictionary<string, float> parameters = new Dictionary<string, float>();
 
         public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
