@@ -14,7 +14,7 @@ public class CameraScript : MonoBehaviour
     void Start()
     {
         // Set once; replaces the default 14.
-        xOffset = Camera.main.ScreenToWorldPoint(Player.transform.position).x/1.5f;
+        xOffset = (Camera.main.ScreenToWorldPoint(Vector3.zero).x - Camera.main.transform.position.x)/1.5f;
     }
 
     void Update()

@@ -657,8 +657,8 @@ public class PlayScreenScript : MonoBehaviour
 						intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), "" + message);
 								intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_SUBJECT"), "" + message);
 								// setType replaces the earlier type, so the intent goes out as
-								// "image/jpeg".
-								intentObject.Call<AndroidJavaObject> ("setType", "image/jpeg");
+								// "image/png".
+								intentObject.Call<AndroidJavaObject> ("setType", "image/png");
 						
 								// startActivity is called on Unity's current activity.
 								AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
@@ -668,6 +668,7 @@ public class PlayScreenScript : MonoBehaviour
 						} else if (Application.platform == RuntimePlatform.IPhonePlayer) {
 						}
 				}
+				Destroy (screenTexture);
 		
 				// On platforms other than Android the file is still written but nothing is shared.
 				// Resetting the flag and the button here lets the next share start.

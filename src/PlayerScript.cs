@@ -174,11 +174,6 @@ public class PlayerScript : MonoBehaviour
             HideBossCall();
             rigidbody2d.velocity = new Vector2(0, rigidbody2d.velocity.y);
         }
-
-        if (Input.GetKeyDown(KeyCode.Escape))
-        {
-            Application.Quit();
-        }
     }
 
     private void Update()
@@ -211,6 +206,11 @@ public class PlayerScript : MonoBehaviour
 
                 Jump();
             }
+        }
+
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            Application.Quit();
         }
     }
 
@@ -282,7 +282,7 @@ public class PlayerScript : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject.layer == 14)//Enemy
+        if (other.gameObject.layer == 14 && !dead)//Enemy
         {
             Die();
         }

@@ -122,7 +122,7 @@ public static class SaveLoad
         if (File.Exists(Application.persistentDataPath + "/scdata.gd"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/scdata.gd", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/scdata.gd", FileMode.Open);
             
             SaveLoad.Numbers = (Dictionary<string, int>)bf.Deserialize(file);
 

@@ -356,11 +356,10 @@ public class SpawnScript : MonoBehaviour {
     void SpawnFood(Vector3 position, Quaternion rotation)
     {
         int index = getFreeIndex(foods);
-        int x = 0;
-        int y = 0;
+        int x = UnityEngine.Random.Range(0, enemyXs.Length);
+        int y = UnityEngine.Random.Range(0, enemyYs.Length);
 
-        // The food must avoid the cells of the two most recent obstacles. Since x and y start at
-        // 0, the loop is skipped when (0,0) is free, so food tends to land at column 0, row 0.
+        // The food must avoid the cells of the two most recent obstacles.
         while ((x == lastEnemyX && y == lastEnemyY) || (x == secondLastEnemyX && y == secondLastEnemyY))
         {
             x = UnityEngine.Random.Range(0, enemyXs.Length);

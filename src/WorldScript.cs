@@ -10,7 +10,7 @@ public class WorldScript : MonoBehaviour
 
 	void Start()
 	{
-		xOffset = Camera.main.ScreenToWorldPoint (Player.transform.position).x / 1.5f;
+		xOffset = (Camera.main.ScreenToWorldPoint (Vector3.zero).x - Camera.main.transform.position.x) / 1.5f;
 	}
 
 	void Update()

@@ -257,6 +257,13 @@ public class JobTests : Scene
         scrolled = background.offset.x;
         Do("wait 0.5");
         Assert.Equal(scrolled, background.offset.x);
+        // Wherever the scene puts the cat, it sits at the same place in the view.
+        Action build = Engine.Build;
+        Engine.Build = () => { build(); Find("Player").transform.position = new Vector3(100, 0.5f, 0); };
+        Engine.Load();
+        Do("wait 0.1");
+        Assert.Equal(offset, X("Main Camera") - X("Player"), 3);
+        Assert.Equal(X("Main Camera"), X("World"));
     }
 
     [Fact]
