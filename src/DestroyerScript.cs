@@ -12,12 +12,12 @@ public class DestroyerScript : MonoBehaviour
 	        other.gameObject.SetActive(false);
 			return;
 	    }
-		GameObject thGame = other.gameObject;
+		GameObject otherObject = other.gameObject;
 		// A child collider reaching the zone destroys its parent, so the whole compound object
 		// goes with it.
-		if(thGame.transform.parent)
-			Destroy(thGame.transform.parent.gameObject);
+		if(otherObject.transform.parent)
+			Destroy(otherObject.transform.parent.gameObject);
 		else
-		   Destroy(thGame);
+		   Destroy(otherObject);
 	}
 }

@@ -36,7 +36,7 @@ public class PlayScreenScript : MonoBehaviour
 		public GameObject Player;
 		private AudioSource SoundSource;
 		private string appleId = "YOUR_APPLE_APP_ID";
-		private string apdroidAppUrl = "market://details?id=com.salarycat.game";
+		private string androidAppUrl = "market://details?id=com.salarycat.game";
 		private string screenshotFilename = string.Empty;
 		private string screenshotPath = string.Empty;
 		
@@ -180,9 +180,7 @@ public class PlayScreenScript : MonoBehaviour
 
 		public void LoadStrings ()
 		{
-				string appleSignIn = "Game Center";
-				// The platform name used in the messages below is "Google Play Games".
-				appleSignIn = "Google Play Games";
+				string gameNetwork = "Google Play Games";
 				string soundUrl = "sounds.example";
 				
 				// Dictionary.Add throws on a duplicate key, so LoadStrings must run once per
@@ -196,7 +194,7 @@ public class PlayScreenScript : MonoBehaviour
 				Strings.Add ("play", "Play");
 				
 				Strings.Add ("no_gamenet_title", "Not connected");
-				Strings.Add ("no_gamenet_message", "Setup your account in " + appleSignIn + " to get in");
+				Strings.Add ("no_gamenet_message", "Setup your account in " + gameNetwork + " to get in");
 				Strings.Add ("privacy_policy", "Privacy Policy");
 				Strings.Add ("game_by", "Game By");
 				Strings.Add ("sound_by", "Sound By " + soundUrl);
@@ -218,7 +216,7 @@ public class PlayScreenScript : MonoBehaviour
 						Strings ["play"] = "Jugar";
 						
 						Strings ["no_gamenet_title"] = "No estas conectado";
-						Strings ["no_gamenet_message"] = "Configura tu cuenta en " + appleSignIn + " para ingresar";
+						Strings ["no_gamenet_message"] = "Configura tu cuenta en " + gameNetwork + " para ingresar";
 						Strings ["privacy_policy"] = "Politica de Privacidad";
 						Strings ["game_by"] = "Juego por";
 						Strings ["sound_by"] = "Sonido por " + soundUrl;
@@ -510,7 +508,7 @@ public class PlayScreenScript : MonoBehaviour
 				MobileNativeRateUs rateUs = new MobileNativeRateUs (Strings ["rate_title"], Strings ["rate_message"]);
 				
 				rateUs.SetAppleId (appleId);
-				rateUs.SetAndroidAppUrl (apdroidAppUrl);
+				rateUs.SetAndroidAppUrl (androidAppUrl);
 				rateUs.Start ();
 		}
 
