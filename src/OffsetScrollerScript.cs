@@ -18,7 +18,7 @@ public class OffsetScrollerScript : MonoBehaviour
 
 	void Awake()
 	{
-		playerScript = (PlayerScript)player.GetComponent(typeof(PlayerScript));
+		playerScript = player.GetComponent<PlayerScript>();
 		scrollerRenderer = GetComponent<Renderer>();
 		
 		if(Textures.Count > 0) {

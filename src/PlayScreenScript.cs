@@ -652,8 +652,8 @@ public class PlayScreenScript : MonoBehaviour
 								intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_STREAM"), uriObject);
 						
 								intentObject.Call<AndroidJavaObject> ("setType", "text/plain");
-						intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), "" + message);
-								intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_SUBJECT"), "" + message);
+						intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), message);
+								intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_SUBJECT"), message);
 								// setType replaces the earlier type, so the intent goes out as
 								// "image/png".
 								intentObject.Call<AndroidJavaObject> ("setType", "image/png");

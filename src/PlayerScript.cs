@@ -116,8 +116,8 @@ public class PlayerScript : MonoBehaviour
         anim = GetComponent<Animator>();
         LoadCharacter();
 
-        playScreenScript = PlayScreen.GetComponent(typeof(PlayScreenScript)) as PlayScreenScript;
-        spawnScript = Spawn.GetComponent(typeof(SpawnScript)) as SpawnScript;
+        playScreenScript = PlayScreen.GetComponent<PlayScreenScript>();
+        spawnScript = Spawn.GetComponent<SpawnScript>();
 
         rigidbody2d = GetComponent<Rigidbody2D>();
 
@@ -397,7 +397,7 @@ public class PlayerScript : MonoBehaviour
         if (Social.localUser.authenticated) {
             string leaderboardId = "YOUR_LEADERBOARD_ID";
 
-            Social.ReportScore((long)score, leaderboardId, (bool result) => {
+            Social.ReportScore(score, leaderboardId, (bool result) => {
                 if (result) {
                     string[] localIds = new string[] { "achievement_koneko", "achievement_hipster", "achievement_dekora", "achievement_hosuto", "achievement_gyaru", "achievement_tuxedo", "achievement_calico" };
                     int[] points = new int[] { 50, 100, 500, 1000, 2000, 30000, 40000 };

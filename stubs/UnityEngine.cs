@@ -56,7 +56,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component, new() => (T)Add(new T());
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         internal Component Add(Component c)
         {
@@ -97,7 +96,6 @@ namespace UnityEngine
 
         internal override bool Alive => gameObject.Alive;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         internal Component Clone() => (Component)MemberwiseClone();
     }
 
